@@ -1,0 +1,38 @@
+using UnityEngine;
+
+/// <summary>
+/// Each interaction plays the next tape.
+/// </summary>
+[RequireComponent(typeof(AudioSource))]
+public class Radio : Interactable
+{
+	public Tape[] tapes;
+	int current = -1;
+	AudioSource source;
+
+	void Start()
+	{
+		InitInteractable();
+		source = GetComponent<AudioSource>();
+	}
+
+	public override void OnInteract()
+	{
+		current = (current + 1) % tapes.Length;
+		source.clip = tapes[current].clip;
+		source.Play();
+	}
+
+	/// <summary>
+	/// The tape playing, or null.
+	/// </summary>
+	public Tape GetTape()
+	{
+		return source.isPlaying ? tapes[current] : null;
+	}
+
+	public int GetCurrentTape()
+	{
+		return current;
+	}
+}
