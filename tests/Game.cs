@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.AI;
 using Xunit;
 
 // Engine state is static, so tests run one at a time.
@@ -47,4 +48,102 @@ static class Game
     }
 
     public static string ActiveScene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+
+    public static AudioClip Clip(float seconds = 1) => AudioClip.Create("clip", (int)(seconds * 1000), 1, 1000, false);
+
+    /// <summary>The player as a level has it: a camera with its glitch, a hand, a body the triggers see.</summary>
+    public static PlayerController Player(Vector3 position = default)
+    {
+        var player = new GameObject("Player") { tag = "Player" };
+        player.transform.position = position;
+        player.AddComponent<BoxCollider>().center = new Vector3(0, 0.9f, 0);
+        player.AddComponent<Rigidbody>().isKinematic = true;
+        var cam = new GameObject("Camera") { tag = "MainCamera" };
+        cam.transform.SetParent(player.transform, false);
+        cam.transform.localPosition = new Vector3(0, 1.6f, 0);
+        cam.AddComponent<Camera>();
+        cam.AddComponent<Animation>();
+        cam.AddComponent<AudioSource>();
+        cam.AddComponent<GlitchEffect>().enabled = false;
+        var hand = new GameObject("Hand");
+        hand.transform.SetParent(cam.transform, false);
+        hand.transform.localPosition = new Vector3(0.3f, -0.3f, 0.5f);
+        hand.AddComponent<PlayerHand>();
+        var controller = player.AddComponent<PlayerController>();
+        controller.cam = cam.transform;
+        controller.hand = hand.transform;
+        player.AddComponent<PlayerInteract>();
+        return controller;
+    }
+
+    /// <summary>A prefab (kept inactive) of a file object, with a collider and a body.</summary>
+    public static GameObject Prefab<T>(string name) where T : FileObject
+    {
+        var prefab = new GameObject(name);
+        prefab.SetActive(false);
+        prefab.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.2f);
+        prefab.AddComponent<Rigidbody>();
+        prefab.AddComponent<T>();
+        return prefab;
+    }
+
+    /// <summary>A level with a spawn point and a key prefab for each of the level's four ids.</summary>
+    public static T Level<T>() where T : LevelController
+    {
+        var level = new GameObject("Level").AddComponent<T>();
+        level.spawnPoint = new GameObject("Spawn").transform;
+        level.spawnPoint.position = new Vector3(1, 0, 1);
+        level.spawnObjects = new GameObject[4];
+        for (int i = 0; i < 4; i++) level.spawnObjects[i] = Prefab<Key>("Prefab" + i);
+        return level;
+    }
+
+    /// <summary>The monster, waiting: it comes out of child 0 of its spawner and goes back in at child 1.</summary>
+    public static AIMonster Monster()
+    {
+        var monster = new GameObject("Monster");
+        monster.AddComponent<NavMeshAgent>();
+        monster.AddComponent<Animator>();
+        monster.AddComponent<AudioSource>();
+        var ai = monster.AddComponent<AIMonster>();
+        ai.monsterBody = new GameObject("Body");
+        ai.monsterBody.transform.SetParent(monster.transform, false);
+        var spawner = new GameObject("Spawner").transform;
+        spawner.position = new Vector3(0, 0, 8);
+        new GameObject("Exit").transform.SetParent(spawner, false);
+        new GameObject("Entry").transform.SetParent(spawner, false);
+        spawner.GetChild(1).localPosition = new Vector3(0, 0, 1);
+        ai.spawners = new[] { spawner };
+        ai.navTargets = new[] { new GameObject("Target").transform };
+        return ai;
+    }
+
+    /// <summary>The two houses and their mirrors: mirror leads into the mirror world, mirrorOtherWorld back.</summary>
+    public static MirrorManager Mirrors()
+    {
+        var manager = new GameObject("Mirrors").AddComponent<MirrorManager>();
+        manager.source = manager.gameObject.AddComponent<AudioSource>();
+        manager.ambientSource = manager.gameObject.AddComponent<AudioSource>();
+        manager.ambientNormal = Clip(10);
+        manager.ambientMirror = Clip(10);
+        manager.house = new GameObject("House");
+        manager.houseMirror = new GameObject("HouseMirror");
+        manager.houseMirror.SetActive(false);
+        manager.mirror = Mirror(manager, true, new Vector3(0, 0, 20));
+        manager.mirrorOtherWorld = Mirror(manager, false, new Vector3(0, 0, -2));
+        return manager;
+    }
+
+    static MirrorTP Mirror(MirrorManager manager, bool toMirrorWorld, Vector3 pivot)
+    {
+        var mirror = new GameObject("Mirror") { layer = 8 };
+        mirror.transform.SetParent(manager.transform, false);
+        mirror.AddComponent<BoxCollider>();
+        var tp = mirror.AddComponent<MirrorTP>();
+        tp.goToMirrorWorld = toMirrorWorld;
+        tp.mirrorPlane = mirror.AddComponent<MeshRenderer>();
+        tp.pivotTpTo = new GameObject("Pivot").transform;
+        tp.pivotTpTo.position = pivot;
+        return tp;
+    }
 }

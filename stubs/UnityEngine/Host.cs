@@ -300,7 +300,11 @@ namespace UnityEngine
 
         public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
 
-        internal static void Clear() => quitting = null;
+        internal static void Clear()
+        {
+            quitting = null;
+            logMessageReceived = null;
+        }
 
         internal static void Log(string message, LogType type)
         {
