@@ -146,4 +146,48 @@ static class Game
         tp.pivotTpTo.position = pivot;
         return tp;
     }
+
+    /// <summary>A locked chest that opens with the key of its id, showing a number material.</summary>
+    public static Chest Chest()
+    {
+        var go = new GameObject("Chest");
+        go.AddComponent<BoxCollider>();
+        go.AddComponent<Animation>();
+        go.AddComponent<AudioSource>();
+        var chest = go.AddComponent<Chest>();
+        chest.clipUnlock = Clip();
+        chest.clipStuck = Clip();
+        chest.clipLocked = Clip();
+        chest.number = new GameObject("Number").AddComponent<MeshRenderer>().transform;
+        chest.matNumbers = new[] { new Material(), new Material(), new Material(), new Material() };
+        return chest;
+    }
+
+    /// <summary>Level 3: four laser targets, four book spawn points, a prefab for each of the seven books.</summary>
+    public static LevelController3 Level3()
+    {
+        World.ctrl.scene = Scenes.level3;
+        var level = new GameObject("Level3").AddComponent<LevelController3>();
+        level.chest = Chest();
+        level.laser = new GameObject("Laser").AddComponent<Laser>();
+        level.laser.gameObject.AddComponent<LineRenderer>();
+        for (int i = 0; i < 4; i++)
+        {
+            level.coordinates[i] = new GameObject("Coordinate" + i).transform;
+            level.coordinates[i].position = new Vector3(i, 2, 5);
+            level.bookSpawnPoints[i] = new GameObject("BookSpawn" + i).transform;
+            level.bookSpawnPoints[i].position = new Vector3(i, 1, -3);
+        }
+        level.spawnObjects = new GameObject[7];
+        for (int i = 0; i < 7; i++)
+        {
+            GameObject book = level.spawnObjects[i] = new GameObject("Book" + i);
+            book.SetActive(false);
+            book.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.3f, 0.1f);
+            book.AddComponent<Rigidbody>();
+            for (int t = 0; t < 2; t++) new GameObject("Text").AddComponent<UnityEngine.UI.Text>().transform.SetParent(book.transform, false);
+            book.AddComponent<Book>();
+        }
+        return level;
+    }
 }
