@@ -26,7 +26,7 @@ public class PlayerInteract : MonoBehaviour
             RaycastHit hit;
             if (Physics.Raycast(ray, out hit, 2f, 1 << 8))
             {
-                Interactable i = hit.collider.GetComponent<Interactable>();
+                Interactable i = hit.collider.GetComponentInParent<Interactable>();
                 if (i != null)
                 {
                     i.OnInteract();

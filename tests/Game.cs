@@ -49,6 +49,20 @@ static class Game
 
     public static string ActiveScene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
+    /// <summary>Sets a field the scene would set in the editor.</summary>
+    public static void Set(object target, string field, object value) =>
+        target.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
+
+    /// <summary>The player looks at the target and clicks it, through the middle of the screen.</summary>
+    public static void Click(Transform target, int button = 0)
+    {
+        Transform cam = World.playerController.cam;
+        cam.rotation = Quaternion.LookRotation(target.position - cam.position);
+        Host.Mouse(new Vector3(Screen.width / 2f, Screen.height / 2f));
+        Host.Click(button);
+        Host.Frame(0.1f);
+    }
+
     public static AudioClip Clip(float seconds = 1) => AudioClip.Create("clip", (int)(seconds * 1000), 1, 1000, false);
 
     /// <summary>The player as a level has it: a camera with its glitch, a hand, a body the triggers see.</summary>
@@ -92,7 +106,7 @@ static class Game
     {
         var level = new GameObject("Level").AddComponent<T>();
         level.spawnPoint = new GameObject("Spawn").transform;
-        level.spawnPoint.position = new Vector3(1, 0, 1);
+        level.spawnPoint.position = new Vector3(0.5f, 1, 0.5f);
         level.spawnObjects = new GameObject[4];
         for (int i = 0; i < 4; i++) level.spawnObjects[i] = Prefab<Key>("Prefab" + i);
         return level;
