@@ -183,6 +183,8 @@ static class Game
         World.ctrl.scene = Scenes.level3;
         var level = new GameObject("Level3").AddComponent<LevelController3>();
         level.chest = Chest();
+        level.spawnPoint = new GameObject("Spawn").transform;
+        level.spawnPoint.position = new Vector3(0.5f, 1, 0.5f);
         level.laser = new GameObject("Laser").AddComponent<Laser>();
         level.laser.gameObject.AddComponent<LineRenderer>();
         for (int i = 0; i < 4; i++)
@@ -190,7 +192,7 @@ static class Game
             level.coordinates[i] = new GameObject("Coordinate" + i).transform;
             level.coordinates[i].position = new Vector3(i, 2, 5);
             level.bookSpawnPoints[i] = new GameObject("BookSpawn" + i).transform;
-            level.bookSpawnPoints[i].position = new Vector3(i, 1, -3);
+            level.bookSpawnPoints[i].position = new Vector3(i * 0.4f - 0.6f, 1, -0.8f);
         }
         level.spawnObjects = new GameObject[7];
         for (int i = 0; i < 7; i++)
