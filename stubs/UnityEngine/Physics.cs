@@ -40,9 +40,20 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        public bool isKinematic;
+        bool kinematic;
         public float mass = 1;
         public Vector3 velocity, angularVelocity;
+
+        /// <summary>A kinematic body is moved by its transform alone: it keeps no velocity.</summary>
+        public bool isKinematic
+        {
+            get => kinematic;
+            set
+            {
+                kinematic = value;
+                if (value) velocity = angularVelocity = Vector3.zero;
+            }
+        }
 
         static Vector3 Change(Vector3 v, float mass, ForceMode mode) =>
             mode == ForceMode.Force ? v / mass * Time.deltaTime
