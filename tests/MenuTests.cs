@@ -3,67 +3,55 @@ using Xunit;
 
 public class MenuTests
 {
-    static MainMenu Menu()
-    {
-        var menu = new GameObject("Menu").AddComponent<MainMenu>();
-        Host.Frame();
-        return menu;
-    }
+	static MainMenu Menu()
+	{
+		var menu = new GameObject("Menu").AddComponent<MainMenu>();
+		Host.Frame();
+		return menu;
+	}
 
-    static bool Quits(System.Action press)
-    {
-        bool quit = false;
-        Application.quitting += () => quit = true;
-        press();
-        return quit;
-    }
+	static string Pressed(System.Action press)
+	{
+		press();
+		Host.Frame();
+		return Game.ActiveScene;
+	}
 
-    [Fact]
-    public void PlayOnFirstRunGoesThroughIntroAndLocksCursor()
-    {
-        Game.NewHome();
-        Game.Boot();
-        MainMenu menu = Menu();
-        Assert.Equal(CursorLockMode.None, Cursor.lockState);
-        Assert.True(Cursor.visible);
+	[Fact]
+	public void PlayOnFirstRunGoesThroughIntroAndLocksCursor()
+	{
+		Game.NewGame();
+		MainMenu menu = Menu();
+		Assert.Equal((CursorLockMode.None, true), (Cursor.lockState, Cursor.visible));
 
-        menu.PlayButtonClick();
-        Host.Frame();
+		Assert.Equal(Scenes.intro, Pressed(menu.PlayButtonClick));
+		Assert.Equal((CursorLockMode.Locked, false), (Cursor.lockState, Cursor.visible));
+	}
 
-        Assert.Equal(Scenes.intro, Game.ActiveScene);
-        Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
-        Assert.False(Cursor.visible);
-    }
+	[Fact]
+	public void PlayLoadsSavedScene()
+	{
+		Game.NewHome();
+		Game.Save(Scenes.level3);
+		Game.Boot();
 
-    [Fact]
-    public void PlayLoadsSavedScene()
-    {
-        Game.NewHome();
-        Game.Save(Scenes.level3);
-        Game.Boot();
+		Assert.Equal(Scenes.level3, Pressed(Menu().PlayButtonClick));
+	}
 
-        Menu().PlayButtonClick();
-        Host.Frame();
+	[Fact]
+	public void HelpCreditsAndQuit()
+	{
+		Game.NewGame();
+		bool quit = false;
+		Application.quitting += () => quit = true;
 
-        Assert.Equal(Scenes.level3, Game.ActiveScene);
-    }
-
-    [Fact]
-    public void HelpCreditsAndQuit()
-    {
-        Game.NewHome();
-        Game.Boot();
-
-        Menu().HelpButtonClick();
-        Host.Frame();
-        Assert.Equal(Scenes.intro, Game.ActiveScene);
-        Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
-
-        Menu().CreditsButtonClick();
-        Host.Frame();
-        Assert.Equal(Scenes.credits, Game.ActiveScene);
-
-        Assert.True(Quits(Menu().QuitButtonClick));
-        Assert.True(Quits(new GameObject().AddComponent<QuitGame>().Quit));
-    }
+		Assert.Equal(Scenes.intro, Pressed(Menu().HelpButtonClick));
+		Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
+		Assert.Equal(Scenes.credits, Pressed(Menu().CreditsButtonClick));
+		Menu().QuitButtonClick();
+		Assert.True(quit);
+		quit = false;
+		new GameObject().AddComponent<QuitGame>().Quit();
+		Assert.True(quit);
+	}
 }
