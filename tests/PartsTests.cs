@@ -104,7 +104,7 @@ public class PartsTests
 		(rope.pivot1, rope.pivot2) = (Game.Point("A", Vector3.one), Game.Point("B", Vector3.up));
 		var fonts = new GameObject("Fonts").AddComponent<SetFontPixelated>();
 		fonts.fonts = new[] { new Font { material = new Material { mainTexture = new Texture2D(8, 8) } } };
-		Application.dataPath = Path.GetTempPath();
+		Application.dataPath = System.Environment.GetEnvironmentVariable("HOME");
 		File.WriteAllBytes(Path.Combine(Application.dataPath, "tex_texture.png"), new byte[] { 137, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 0, 3, 0, 0, 0, 2 });
 		var external = new GameObject("Wall").AddComponent<LoadExternalTexture>();
 		external.gameObject.AddComponent<MeshRenderer>();
