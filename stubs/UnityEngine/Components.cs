@@ -79,7 +79,6 @@ namespace UnityEngine
             new AnimatorTransitionInfo { userName = state != "" && Time.time - playedAt >= 1 ? "end_" + state : "" };
 
         public void SetFloat(string name, float value) => floats[name] = value;
-        public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0;
     }
 
     public enum FilterMode { Point, Bilinear, Trilinear }
@@ -128,30 +127,19 @@ namespace UnityEngine
 
     public class Mesh : Object
     {
-        public Vector3[] vertices = new Vector3[0], normals = new Vector3[0];
+        public Vector3[] vertices = new Vector3[0];
         public Vector2[] uv = new Vector2[0];
         public int[] triangles = new int[0];
 
         public void Clear()
         {
-            vertices = normals = new Vector3[0];
+            vertices = new Vector3[0];
             uv = new Vector2[0];
             triangles = new int[0];
         }
 
-        public void RecalculateNormals()
-        {
-            normals = new Vector3[vertices.Length];
-            for (int i = 0; i + 2 < triangles.Length; i += 3)
-            {
-                int a = triangles[i], b = triangles[i + 1], c = triangles[i + 2];
-                Vector3 n = Vector3.Cross(vertices[b] - vertices[a], vertices[c] - vertices[a]);
-                normals[a] += n;
-                normals[b] += n;
-                normals[c] += n;
-            }
-            normals = normals.Select(n => n.normalized).ToArray();
-        }
+        // Normals only serve the drawing, which the stand-in does not do.
+        public void RecalculateNormals() { }
     }
 
     public class Sprite : Object
@@ -248,16 +236,15 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60;
 
         /// <summary>The enabled camera tagged MainCamera.</summary>
         public static Camera main =>
             GameObject.FindGameObjectsWithTag("MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
 
-        /// <summary>The ray from the camera through a point of the screen, in pixels.</summary>
+        /// <summary>The ray from the camera through a point of the screen, in pixels; the view is 60 degrees high.</summary>
         public Ray ScreenPointToRay(Vector3 position)
         {
-            float tan = (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
+            float tan = (float)Math.Tan(30 * Mathf.Deg2Rad);
             float x = (position.x / Screen.width * 2 - 1) * tan * Screen.width / Screen.height;
             float y = (position.y / Screen.height * 2 - 1) * tan;
             return new Ray(transform.position, transform.rotation * new Vector3(x, y, 1));
@@ -274,18 +261,11 @@ namespace UnityEngine
     public class WWW
     {
         public byte[] bytes { get; }
-        public string error { get; }
 
         public WWW(string url)
         {
-            try
-            {
-                bytes = File.ReadAllBytes(new Uri(url).LocalPath);
-            }
-            catch (Exception e)
-            {
-                error = e.Message;
-            }
+            string path = new Uri(url).LocalPath;
+            if (File.Exists(path)) bytes = File.ReadAllBytes(path);
         }
 
         /// <summary>Gives the texture the image's bytes, and a PNG's size.</summary>

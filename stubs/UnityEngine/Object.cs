@@ -29,12 +29,8 @@ namespace UnityEngine
         public override bool Equals(object o) => ReferenceEquals(this, o);
         public override int GetHashCode() => base.GetHashCode();
 
-        /// <summary>Clones a game object with its children and components, or a component's game object.</summary>
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            if (original is Component c) return (T)(Object)Cloner.Clone(c.gameObject).map[c];
-            return (T)(Object)Cloner.Clone((GameObject)(Object)original).root;
-        }
+        /// <summary>Clones a game object with its children and components.</summary>
+        public static T Instantiate<T>(T original) where T : Object => (T)(Object)Cloner.Clone((GameObject)(Object)original);
 
         /// <summary>Takes effect at the end of the frame.</summary>
         public static void Destroy(Object obj) => Host.Doom(obj);
@@ -228,7 +224,6 @@ namespace UnityEngine
         }
 
         public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position);
-        public void LookAt(Transform target) => LookAt(target.position);
     }
 
     public class Behaviour : Component
@@ -310,7 +305,7 @@ namespace UnityEngine
     /// <summary>Instantiate's copy: Unity's serialized fields are copied, references into the tree point at the clones.</summary>
     static class Cloner
     {
-        internal static (GameObject root, Dictionary<Object, Object> map) Clone(GameObject original)
+        internal static GameObject Clone(GameObject original)
         {
             var map = new Dictionary<Object, Object>();
             GameObject root = Tree(original, null, map);
@@ -321,7 +316,7 @@ namespace UnityEngine
             root.transform.rotation = original.transform.rotation;
             root.active = true;
             Host.Activate(root, true);
-            return (root, map);
+            return root;
         }
 
         static GameObject Tree(GameObject src, Transform parent, Dictionary<Object, Object> map)

@@ -41,7 +41,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         bool kinematic;
-        public float mass = 1;
         public Vector3 velocity, angularVelocity;
 
         /// <summary>A kinematic body is moved by its transform alone: it keeps no velocity.</summary>
@@ -55,19 +54,18 @@ namespace UnityEngine
             }
         }
 
-        static Vector3 Change(Vector3 v, float mass, ForceMode mode) =>
-            mode == ForceMode.Force ? v / mass * Time.deltaTime
-            : mode == ForceMode.Acceleration ? v * Time.deltaTime
-            : mode == ForceMode.Impulse ? v / mass : v;
+        // The mass is 1.
+        static Vector3 Change(Vector3 v, ForceMode mode) =>
+            mode == ForceMode.Force || mode == ForceMode.Acceleration ? v * Time.deltaTime : v;
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            if (!isKinematic) velocity += Change(force, mass, mode);
+            if (!isKinematic) velocity += Change(force, mode);
         }
 
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
         {
-            if (!isKinematic) angularVelocity += Change(torque, mass, mode);
+            if (!isKinematic) angularVelocity += Change(torque, mode);
         }
     }
 
@@ -75,17 +73,14 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
     }
 
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
-        public Rigidbody rigidbody => collider.attachedRigidbody;
-        public Transform transform => rigidbody != null ? rigidbody.transform : collider.transform;
+
+        /// <summary>The body's, when the collider has one, as in Unity.</summary>
+        public Transform transform => collider.attachedRigidbody != null ? collider.attachedRigidbody.transform : collider.transform;
     }
 
     public static class Physics
@@ -132,7 +127,7 @@ namespace UnityEngine
                 if (!b.Contains(ray.origin) && b.IntersectRay(ray, out float d) && d <= best)
                 {
                     best = d;
-                    hit = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) };
+                    hit = new RaycastHit { collider = c };
                 }
             }
             return hit.collider != null;
@@ -182,7 +177,7 @@ namespace UnityEngine.AI
         public float stoppingDistance;
         public bool updateRotation = true;
         public Vector3 velocity { get; private set; }
-        public Vector3 destination { get; private set; }
+        Vector3 destination;
         bool hasDestination;
 
         public NavMeshPathStatus pathStatus => NavMeshPathStatus.PathComplete;
