@@ -133,7 +133,9 @@ public class MirrorWorldTests
 		Game.Frames(2);
 		Assert.False(monster.firstSpawnAudioSource.isPlaying);
 
-		monster.playerHasKey = true;
+		Key key = Object.Instantiate(Game.Prefab<Key>("Key")).GetComponent<Key>();
+		key.transform.position = new Vector3(2, 1.6f, -1);
+		Game.Click(key.transform);
 		Game.Frames(2);
 		Assert.True(monster.firstSpawnAudioSource.isPlaying);
 		Assert.False(monster.monsterBody.activeSelf);
