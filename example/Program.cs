@@ -81,9 +81,34 @@ static class Program
             new GameObject("Screen").AddComponent<Text>().transform.SetParent(pc.transform, false);
             new GameObject("cam_pivot").transform.SetParent(pc.transform, false);
             terminal = pc.AddComponent<ComputerWeb>();
+            terminal.morseSound = new AudioClip[7];
+            if (name == Scenes.level3) Level3();
             // Seated once the terminal has started.
             Host.Frame(1 / 30f);
             terminal.OnInteract();
+        }
+    }
+
+    /// <summary>The terminal of level 3 asks its level for the codes of the books, which the level spawns.</summary>
+    static void Level3()
+    {
+        var level = new GameObject("Level").AddComponent<LevelController3>();
+        level.laser = new GameObject("Laser").AddComponent<Laser>();
+        level.laser.gameObject.AddComponent<LineRenderer>();
+        var chest = new GameObject("Chest");
+        chest.AddComponent<BoxCollider>();
+        chest.AddComponent<Animation>();
+        level.chest = chest.AddComponent<Chest>();
+        var book = new GameObject("Book");
+        book.SetActive(false);
+        book.AddComponent<Rigidbody>();
+        for (int i = 0; i < 2; i++) new GameObject("Text").AddComponent<Text>().transform.SetParent(book.transform, false);
+        book.AddComponent<Book>();
+        level.spawnObjects = new[] { book, book, book, book, book, book, book };
+        for (int i = 0; i < 4; i++)
+        {
+            level.coordinates[i] = new GameObject("Target").transform;
+            level.bookSpawnPoints[i] = new GameObject("Shelf").transform;
         }
     }
 
