@@ -181,8 +181,6 @@ namespace UnityEngine
         public Transform Find(string n) => children.FirstOrDefault(c => c.name == n);
         public Transform FindChild(string n) => Find(n);
 
-        public void SetParent(Transform p) => SetParent(p, true);
-
         public void SetParent(Transform p, bool worldPositionStays)
         {
             Vector3 pos = position, scale = lossyScale;
