@@ -7,6 +7,7 @@ using UnityEngine;
 public class Radio : Interactable
 {
 	public Tape[] tapes;
+	public LevelController2 levelController;
 	int current = -1;
 	AudioSource source;
 
@@ -31,8 +32,11 @@ public class Radio : Interactable
 		return source.isPlaying ? tapes[current] : null;
 	}
 
+	/// <summary>
+	/// The letter of the tape playing: the tapes are the level's clocks.
+	/// </summary>
 	public int GetCurrentTape()
 	{
-		return current;
+		return levelController.GetLetter(current);
 	}
 }

@@ -14,7 +14,7 @@ public class LevelTwoTests
 		return clock;
 	}
 
-	static LevelController2 Level()
+	internal static LevelController2 Level()
 	{
 		var level = Game.Level<LevelController2>();
 		level.clocks = new[] { Clock(), Clock(), Clock(), Clock() };
@@ -40,17 +40,22 @@ public class LevelTwoTests
 			button.AddComponent<MeshRenderer>().sharedMaterial = new Material();
 			button.AddComponent<PanelButton>();
 		}
+		var radio = Game.Box("Radio", new Vector3(0.6f, 1.6f, 1)).AddComponent<Radio>();
+		radio.levelController = level;
+		radio.tapes = Enumerable.Range(0, 4).Select(i => new Tape { clip = Game.Clip() }).ToArray();
 		Host.Frame();
 		PanelButton[] buttons = panel.GetComponentsInChildren<PanelButton>();
 
 		Assert.Equal(new float[] { 45, 0, 12, 33 }, level.clocks.Select(c => c.minutes));
 		Assert.Equal(4, level.clocks.Select(c => c.hours).Where(h => h >= 0 && h < 8).Distinct().Count());
 		Assert.Equal(level.clocks.Select(c => c.hours), again.clocks.Select(c => c.hours));
-		Assert.Equal(4, Enumerable.Range(0, 4).Select(level.GetLetter).Where(l => l >= 0 && l < 8).Distinct().Count());
+		// Each tape the radio plays is a clock's letter.
+		int[] letters = Enumerable.Range(0, 4).Select(j => { Game.Click(radio.transform); return radio.GetCurrentTape(); }).ToArray();
+		Assert.Equal(4, letters.Where(l => l >= 0 && l < 8).Distinct().Count());
 		Assert.Equal((0, 7), (buttons[0].number, buttons[0].letter));
 		Assert.Equal((8, 0), (buttons[71].number, buttons[71].letter));
 		PanelButton[] code = Enumerable.Range(0, 4)
-			.Select(j => buttons.Single(b => b.letter == level.GetLetter(j) && b.number == level.clocks[j].hours)).ToArray();
+			.Select(j => buttons.Single(b => b.letter == letters[j] && b.number == level.clocks[j].hours)).ToArray();
 		PanelButton wrong = buttons.First(b => !code.Contains(b));
 
 		foreach (PanelButton b in new[] { code[0], code[0], code[1], code[2] }) Game.Click(b.transform);

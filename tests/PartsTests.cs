@@ -62,7 +62,7 @@ public class PartsTests
 	[Fact]
 	public void AquariumCreaturesStayInsideAndSwimToTheLetterOfTheTapePlaying()
 	{
-		Game.NewHome();
+		Game.NewGame();
 		Transform tank = Game.Point("Tank");
 		tank.localScale = new Vector3(2, 2, 2);
 		tank.gameObject.AddComponent<MeshRenderer>();
@@ -74,8 +74,9 @@ public class PartsTests
 		aquarium.creaturePrefab.AddComponent<AudioSource>();
 		aquarium.creaturePrefab.AddComponent<AcquariumCreature>();
 		Vector3[] points = Enumerable.Range(0, 10).Select(i => new Vector3(0.08f * i - 0.4f, 0.5f, 0)).ToArray();
-		aquarium.letters = new[] { new Letter { points = points } };
+		aquarium.letters = Enumerable.Repeat(new Letter { points = points }, 8).ToArray();
 		aquarium.radio = Game.Point("Radio").gameObject.AddComponent<Radio>();
+		aquarium.radio.levelController = LevelTwoTests.Level();
 		aquarium.radio.tapes = new[] { new Tape { clip = Game.Clip(100) } };
 		Game.Frames(2);
 		AcquariumCreature[] fish = Object.FindObjectsOfType<AcquariumCreature>();
