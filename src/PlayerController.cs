@@ -35,6 +35,12 @@ public class PlayerController : MonoBehaviour
 
     void Update()
     {
+        // Escape leaves a thing in use, such as the fax.
+        if (World.interactId != string.Empty && Input.GetKeyDown(KeyCode.Escape))
+        {
+            World.interactId = string.Empty;
+            World.playerCanMove = true;
+        }
         if (!World.playerCanMove) return;
 
         transform.rotation = transform.rotation * Quaternion.Euler(0f, Input.GetAxis("Mouse X") * sensitivity, 0f);

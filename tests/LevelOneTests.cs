@@ -129,7 +129,7 @@ public class LevelOneTests
 	}
 
 	[Fact]
-	public void FaxStopsPlayerAndBucketGoesToHand()
+	public void FaxStopsPlayerUntilEscapeAndBucketGoesToHand()
 	{
 		Game.NewGame();
 		PlayerController player = Game.Player();
@@ -140,8 +140,14 @@ public class LevelOneTests
 
 		Game.Click(fax.transform);
 		Assert.True(fax.GetComponent<AudioSource>().isPlaying);
-		Assert.False(World.playerCanMove);
 		Assert.Equal("Fax", World.interactId);
+		Host.Axis("Vertical", 1);
+		Host.Frame(0.1f);
+		Assert.Equal(0, player.transform.position.z);
+		Host.Press(KeyCode.Escape);
+		Host.Axis("Vertical", 1);
+		Host.Frame(0.1f);
+		Assert.True(player.transform.position.z > 0 && World.playerCanMove);
 
 		Game.Click(bucket.transform);
 		Assert.Same(player.hand, bucket.transform.parent);
