@@ -313,6 +313,7 @@ public class ComputerWeb : Interactable
 			currentLine = new TextLine("MirrorOS v" + World.ctrl.version, 0.5f);
 		}
 		timerCaret = 0;
+		caretVisible = false;
 		timerNewline = 0;
 		timerLetter = 0;
 		pointer = 0;

@@ -116,13 +116,17 @@ public class TerminalTests
 		Assert.False(World.playerController.Interacting() || World.playerOnPc);
 
 		t.OnInteract();
+		Settle();
+		while (!Raw(t).EndsWith("|")) Host.Frame(Step);
 		Assert.True(World.playerOnPc);
 		Host.Press(KeyCode.Escape);
 		Host.Frame(Step);
 		Assert.False(World.playerController.Interacting() || World.playerOnPc);
 
+		// Sitting again, after Escape with the caret showing, keeps the prompt.
 		t.OnInteract();
 		Settle();
+		Assert.EndsWith(">", Screen(t));
 		Enter("error", settle: false);
 		Assert.Equal(Scenes.error, Game.ActiveScene);
 
