@@ -125,6 +125,7 @@ public class AIMonster : MonoBehaviour {
                 monsterBody.SetActive(true);
                 anim.Play("cross_mirror");;
                 StartCoroutine(RoutineEndCrossMirror());
+                spawning = true;
 
                 navTarget = player.position;
 

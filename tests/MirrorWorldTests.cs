@@ -124,6 +124,8 @@ public class MirrorWorldTests
 		player.transform.rotation = Quaternion.Euler(0, 180, 0);
 		player.inMirrorWorld = true;
 		AIMonster monster = Game.Monster();
+		// The timed spawn would be due at once, were it not for the crossing.
+		monster.timeSpawn = -16;
 		monster.firstSpawnAudioSource = monster.gameObject.AddComponent<AudioSource>();
 		monster.firstSpawnAudioSource.clip = monster.firstSpawnJumpScare = Game.Clip(10);
 		monster.mirrorFirstSpawn = Game.Point("Mirror", new Vector3(0, 0, 5));
@@ -143,6 +145,7 @@ public class MirrorWorldTests
 		Host.Frame(0.1f);
 		Assert.False(World.playerCanMove);
 		for (int i = 0; i < 40 && !monster.monsterBody.activeSelf; i++) Host.Frame(0.1f);
+		Host.Frame(0.1f);
 
 		Assert.Equal(new Vector3(0, 0, 5), monster.transform.position);
 		Assert.False(ctrl.isFirstTimeSpawnMonster());
