@@ -25,7 +25,11 @@ static class Game
 		Environment.SetEnvironmentVariable("HOME", home);
 	}
 
-	public static string SaveFile => Application.persistentDataPath + "\\MirrorLayers2.bin";
+	// Named as the controller's Start names it, from its private fields.
+	public static string SaveFile => Application.persistentDataPath + "\\" + Field("gameName") + Field("saveVersionNumber") + ".bin";
+
+	static object Field(string name) =>
+		typeof(WorldController).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(new WorldController());
 
 	public static void Save(params string[] lines) => File.WriteAllLines(SaveFile, Array.ConvertAll(lines, Scenes.CryptDecrypt));
 
