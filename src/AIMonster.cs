@@ -97,7 +97,7 @@ public class AIMonster : MonoBehaviour {
           }
 
           Vector3 toCam = World.playerController.cam.position - mirrorFirstSpawn.position;
-          toCam.y = World.player.transform.position.y;
+          toCam.y = 0;
 
           // A Rect's position is its minimum corner, so the zone spans 4 in x and 0.7 in z from
           // the trigger's x/z.
@@ -105,8 +105,10 @@ public class AIMonster : MonoBehaviour {
           {
             if (rect.Contains(new Vector2(World.player.transform.position.x, World.player.transform.position.z))) {
               firstSpawnAudioSource.spatialBlend = 0;
-              firstSpawnAudioSource.clip = firstSpawnJumpScare;
-              firstSpawnAudioSource.Play();
+              if (firstSpawnAudioSource.clip != firstSpawnJumpScare) {
+                firstSpawnAudioSource.clip = firstSpawnJumpScare;
+                firstSpawnAudioSource.Play();
+              }
 
               if (World.playerCanMove) {
                 World.playerController.StartRoutineWatchMirror(firstSpawnTrigger.GetChild(0).rotation);
@@ -268,7 +270,7 @@ public class AIMonster : MonoBehaviour {
 
     for(float t = 4; t > 0; t -= Time.deltaTime) {
       dir = (player.position - transform.position).normalized;
-      dir.y = player.position.y;
+      dir.y = 0;
       Vector3 newDir = Vector3.RotateTowards(player.forward, dir, 20f * Time.deltaTime, 0f);
       player.rotation = Quaternion.LookRotation(newDir);
       dir = transform.position + dir * 0.7f;
@@ -311,10 +313,11 @@ public class AIMonster : MonoBehaviour {
     agent.enabled = false;
     speed = 0;
     spawned = false;
+    spawning = true;
     // Each spawner holds the exit point as child 0 and the entry point as child 1.
     Transform to = spawnTarget.parent.GetChild(1);
     Vector3 f = (to.position - transform.position).normalized;
-    f.y = transform.position.y;
+    f.y = 0;
     do {
       Vector3 toDir = Vector3.RotateTowards(transform.forward, f, 2f * Time.deltaTime, 0f);
       transform.rotation = Quaternion.LookRotation(toDir);

@@ -90,7 +90,6 @@ public class MirrorWorldTests
 		monster.trackTime = 0;
 		monster.timeSearch = 4;
 		Game.Frames(12);
-		monster.timeSpawn = 1000;
 		player.transform.position = new Vector3(30, 0, 0);
 
 		for (int i = 0; i < 300 && monster.alerted; i++) Host.Frame(0.1f);
@@ -107,8 +106,6 @@ public class MirrorWorldTests
 		for (int i = 0; i < 600 && monster.monsterBody.activeSelf; i++) Host.Frame(0.1f);
 		Assert.Equal(monster.spawners[0].GetChild(1).position, monster.transform.position);
 		Assert.False(monster.spawned);
-
-		monster.timeSpawn = -20;
 		Game.Frames(12);
 		Assert.True(monster.spawned);
 		player.inMirrorWorld = false;
@@ -127,7 +124,7 @@ public class MirrorWorldTests
 		// The timed spawn would be due at once, were it not for the crossing.
 		monster.timeSpawn = -16;
 		monster.firstSpawnAudioSource = monster.gameObject.AddComponent<AudioSource>();
-		monster.firstSpawnAudioSource.clip = monster.firstSpawnJumpScare = Game.Clip(10);
+		(monster.firstSpawnAudioSource.clip, monster.firstSpawnJumpScare) = (Game.Clip(10), Game.Clip(10));
 		monster.mirrorFirstSpawn = Game.Point("Mirror", new Vector3(0, 0, 5));
 		Game.Point("Exit", monster.mirrorFirstSpawn.position, monster.mirrorFirstSpawn);
 		monster.firstSpawnTrigger = Game.Point("Trigger", new Vector3(1, 0, 2));
@@ -148,6 +145,7 @@ public class MirrorWorldTests
 		Host.Frame(0.1f);
 
 		Assert.Equal(new Vector3(0, 0, 5), monster.transform.position);
+		Assert.True(monster.firstSpawnAudioSource.time > 0.3f);
 		Assert.False(ctrl.isFirstTimeSpawnMonster());
 		Assert.True(World.playerCanMove);
 	}

@@ -25,6 +25,7 @@ namespace UnityEngine
         [NonSerialized] float startedAt;
 
         public bool isPlaying => playing && clip != null && (loop || Time.time - startedAt < clip.length);
+        public float time => Time.time - startedAt;
 
         public void Play()
         {
