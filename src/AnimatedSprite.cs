@@ -74,7 +74,7 @@ public class AnimatedSprite : MonoBehaviour {
 
 	public void SetFrame(int frame)
 	{
-		subImage = Mathf.Clamp(frame,0,frames);
+		subImage = Mathf.Clamp(frame,0,frames - 1);
 		meshFilter.mesh = currentSprite[(int)subImage].mesh;
 	}
 

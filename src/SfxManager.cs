@@ -32,14 +32,16 @@ public class SfxManager : MonoBehaviour
 
     private AudioSource CreateAudioSource()
     {
-        var source = gameObject.AddComponent<AudioSource>();
+        // Each source has its own child object, so each plays at its own position.
+        var source = new GameObject("Sfx Source").AddComponent<AudioSource>();
+        source.transform.parent = transform;
         // Fully 3D, so distance to the listener changes loudness.
         source.spatialBlend = 1;
         return source;
 
     }
 
-    private AudioSource PlayOnFreeSource(AudioClip clip, Vector3 position, bool loop)
+    private AudioSource PlayOnFreeSource(AudioClip clip, Vector3 position, float volume, bool loop)
     {
         if (clip == null) return null;
 
@@ -50,6 +52,7 @@ public class SfxManager : MonoBehaviour
                 source.transform.position = position;
                 source.clip = clip;
                 source.loop = loop;
+                source.volume = volume;
                 source.Play();
                 return source;
             }
@@ -60,6 +63,7 @@ public class SfxManager : MonoBehaviour
         s.transform.position = position;
         s.clip = clip;
         s.loop = loop;
+        s.volume = volume;
         s.Play();
         return s;
     }
@@ -69,11 +73,11 @@ public class SfxManager : MonoBehaviour
     /// </summary>
     public static AudioSource Play(AudioClip clip, float volume = 1, bool loop = false)
     {
-        return instance.PlayOnFreeSource(clip, World.playerController.transform.position, loop);
+        return instance.PlayOnFreeSource(clip, World.playerController.transform.position, volume, loop);
     }
 
     public static AudioSource Play(AudioClip clip, Vector3 position, float volume = 1, bool loop = false)
     {
-        return instance.PlayOnFreeSource(clip, position, loop);
+        return instance.PlayOnFreeSource(clip, position, volume, loop);
     }
 }

@@ -52,6 +52,8 @@ public class PartsTests
 		Host.Frame(0.1f);
 		Assert.Same(doctor.sprRight[0].mesh, shown.mesh);
 		Assert.Equal(2, doctor.GetQuadrant());
+		doctor.SetFrame(2);
+		Assert.Same(doctor.sprRight[1].mesh, shown.mesh);
 		doctor.LookAtCamera();
 		Assert.Equal(Quaternion.Euler(0, 270, 0), doctor.transform.rotation);
 
@@ -124,6 +126,7 @@ public class PartsTests
 		AudioSource first = SfxManager.Play(clip, Vector3.one);
 		Assert.True(first.isPlaying && first.clip == clip);
 		Assert.NotSame(first, SfxManager.Play(clip, Vector3.up));
+		Assert.Equal(Vector3.one, first.transform.position);
 		Assert.Contains(SfxManager.Play(clip, Vector3.up), sfx.sources);
 		Assert.Null(SfxManager.Play(null, Vector3.up));
 
