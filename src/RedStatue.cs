@@ -23,7 +23,7 @@ public class RedStatue : Interactable
 
     public void Eject(GameObject go)
     {
-        go.transform.position = pivot.position;
+        go.transform.position = pivotEject.position;
     }
 
     void Update()

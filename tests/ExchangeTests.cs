@@ -45,6 +45,12 @@ public class ExchangeTests
 		string file = Assert.Single(Exported(ctrl), f => !f.EndsWith(ctrl.filenames[0][1] + ".mirror"));
 		Assert.Equal("no such id", File.ReadAllText(file));
 		Assert.Matches("^[a-z0-9]{10}\\.mirror$", file.Substring(ctrl.outputDirectory.Length + 1));
+
+		var statue = Object.FindObjectsOfType<RedStatue>()[0];
+		(statue.pivot, statue.pivotEject) = (Game.Point("In"), Game.Point("Out", Vector3.one));
+		var ejected = new GameObject("Item");
+		statue.Eject(ejected);
+		Assert.Equal(Vector3.one, ejected.transform.position);
 	}
 
 	[Fact]
