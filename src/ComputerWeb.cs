@@ -75,14 +75,14 @@ public class ComputerWeb : Interactable
 		{
 			AddLine(new TextLine(".mirror files are fragments", 0.5f));
 		}
-        else if (inputText == "books" || inputText == "book" || inputText == "dracula" || inputText == "frankenstein" || inputText == "thering" || inputText == "chtulu" || inputText == "sherlock" || inputText == "exorcist" || inputText == "sherlock holmes" || inputText == "it") {
+        else if (inputText == "books" || inputText == "book" || inputText == "dracula" || inputText == "frankenstein" || inputText == "thering" || inputText == "chtulu" || inputText == "sherlock" || inputText == "exorcist" || inputText == "sherlockholmes" || inputText == "it") {
         	AddLine(new TextLine("Insert the code", 0.5f));
         }
 		else if (inputText == "maps" || inputText == "map")
 		{
 			Application.OpenURL("https://www.google.it/maps/");
 		}
-		else if (inputText == "ls" || inputText == "open" || inputText == "statue" || inputText == "document" || inputText == "documents" || inputText == "open documents" || inputText == "dir")
+		else if (inputText == "ls" || inputText == "open" || inputText == "statue" || inputText == "document" || inputText == "documents" || inputText == "opendocuments" || inputText == "dir")
 		{
 			Process.Start("explorer.exe", World.ctrl.gamePath);
 		}
