@@ -39,6 +39,7 @@ public class Interact_Bucket : Interactable
 			elapsedTime += Time.deltaTime;
 			yield return null;
 		}
+		transform.localPosition = targetPos;
 		// The component is switched off once the move ends.
 		enabled = false;
 	}

@@ -152,7 +152,7 @@ public class LevelOneTests
 		Game.Click(bucket.transform);
 		Assert.Same(player.hand, bucket.transform.parent);
 		Game.Frames(30, 0.01f);
-		Assert.True(Vector3.Distance(new Vector3(0, -2.4f, 0), bucket.transform.localPosition) < 0.2f);
+		Assert.Equal(new Vector3(0, -2.4f, 0), bucket.transform.localPosition);
 		Assert.False(bucket.enabled);
 	}
 }
