@@ -150,7 +150,7 @@ public class WorldController : MonoBehaviour
 
         for (int i = 0; i < s.Length; i++)
         {
-            s[i] = characters[Random.Range(0, characters.Length - 1)];
+            s[i] = characters[Random.Range(0, characters.Length)];
         }
 
         return new string(s);

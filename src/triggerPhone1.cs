@@ -10,6 +10,7 @@ public class triggerPhone1 : MonoBehaviour {
 		GameObject phone = GameObject.Find("telephone");
 		if (!phone) {
 		Debug.Log("no telefono");
+		return;
 		}
 		phone.SendMessage ("Ring");
 		Destroy (gameObject);
