@@ -91,14 +91,14 @@ public class AnimatedSprite : MonoBehaviour {
 		subImage += imageSpeed * Time.deltaTime;
 
 		// end of animation
-		if (subImage > frames || subImage < 0) // reaches the maximum OR is playing in reverse and reaches the first frame
+		if (subImage >= frames || subImage < 0) // reaches the maximum OR is playing in reverse and reaches the first frame
 		{	
 			animationEndFunction();
 		}
 
 		// Clamp animation
 		while (subImage < 0) subImage += frames;
-		while (subImage > frames) subImage -= currentSprite.Length;
+		while (subImage >= frames) subImage -= currentSprite.Length;
 
 		// update sprite
 		int nextMoveFrame = (int)subImage;

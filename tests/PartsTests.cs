@@ -57,8 +57,11 @@ public class PartsTests
 		doctor.LookAtCamera();
 		Assert.Equal(Quaternion.Euler(0, 270, 0), doctor.transform.rotation);
 
+		Random.InitState(0);
 		Host.Frame(0.5f);
 		Assert.True(cough.GetComponent<AudioSource>().isPlaying);
+		Game.Frames(4);
+		Assert.Equal(0, cough.imageSpeed);
 	}
 
 	[Fact]
