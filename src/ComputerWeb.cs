@@ -227,12 +227,12 @@ public class ComputerWeb : Interactable
 
 	void HandleText()
 	{
-		// While this timer runs nothing types. When it crosses zero, the next line starts, or the
+		// While this timer runs nothing types. When it reaches zero, the next line starts, or the
 		// prompt appears if none is left.
 		if (timerNewline > 0f)
 		{
 			timerNewline -= Time.deltaTime;
-			if (timerNewline < 0f)
+			if (timerNewline <= 0f)
 			{
 				if (lines.Count > 0)
 				{

@@ -58,6 +58,10 @@ public class TerminalTests
 		bool caretOn = Raw(t).EndsWith("|");
 		Game.Frames(20, Step);
 		Assert.NotEqual(caretOn, Raw(t).EndsWith("|"));
+		// A timer that steps exactly onto 0 ends too.
+		t = Seated();
+		Game.Frames(200, 0.0625f);
+		Assert.EndsWith(">", Screen(t));
 	}
 
 	[Fact]
