@@ -86,7 +86,7 @@ public class AIMonster : MonoBehaviour {
       if (pCtrl.inMirrorWorld) {
         // Scripted first appearance in SceneLevel1, armed only once the player has the key. It
         // replaces the timed spawn.
-        if ((World.ctrl != null) && (World.ctrl.scene == "SceneLevel1") && World.ctrl.monsterFirstSpawn) {
+        if ((World.ctrl != null) && (World.ctrl.scene == Scenes.level1) && World.ctrl.monsterFirstSpawn) {
           if (!playerHasKey) return;
 
           if (!firstSpawnAudioSource.isPlaying) {
@@ -282,7 +282,7 @@ public class AIMonster : MonoBehaviour {
       yield return new WaitForEndOfFrame();
     }
 
-    SceneManager.LoadScene("SceneMenu");
+    SceneManager.LoadScene(Scenes.menu);
   }
 
   private void Spawn() {

@@ -48,7 +48,7 @@ public class ComputerWeb : Interactable
 	{
 		// Drops everything except letters, digits, underscore and dot, spaces included.
 		inputText = Regex.Replace(inputText, @"[^\w\._]", string.Empty);
-		if (World.ctrl.scene == "SceneLevel3")
+		if (World.ctrl.scene == Scenes.level3)
 		{
 		// In this scene a recognised code plays its Morse clip and stops. Otherwise the error is
 		// logged and the normal commands still run.
@@ -69,7 +69,7 @@ public class ComputerWeb : Interactable
 		else if (inputText == "error")
 		{
 			ShutDown();
-			SceneManager.LoadScene("SceneError");
+			SceneManager.LoadScene(Scenes.error);
 		}
 		else if (inputText == "caesar")
 		{

@@ -22,9 +22,9 @@ public class MainMenu : MonoBehaviour
 
         // On a first run, a Level1 start is sent through the intro scene; any other saved scene
         // loads directly.
-        if (World.ctrl.firstRun && World.ctrl.scene == "SceneLevel1")
+        if (World.ctrl.firstRun && World.ctrl.scene == Scenes.level1)
         {
-            World.ctrl.scene = "SceneIntro";
+            World.ctrl.scene = Scenes.intro;
         }
         Debug.Log("Loading: " + World.ctrl.scene);
         SceneManager.LoadScene(World.ctrl.scene);
@@ -35,12 +35,12 @@ public class MainMenu : MonoBehaviour
         Cursor.lockState = CursorLockMode.Locked;
         Cursor.visible = false;
 
-        SceneManager.LoadScene("SceneIntro");
+        SceneManager.LoadScene(Scenes.intro);
     }
 
     public void CreditsButtonClick ()
     {
-        SceneManager.LoadScene("SceneCredits");
+        SceneManager.LoadScene(Scenes.credits);
     }
 
     //Quit button is clicked. Game exits.

@@ -40,6 +40,6 @@ public class TriggCheckFinal : MonoBehaviour {
       yield return new WaitForEndOfFrame();
     }
 
-    World.ctrl.GotoLevel("SceneLevel5");
+    World.ctrl.GotoLevel(Scenes.level5);
   }
 }
