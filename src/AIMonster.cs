@@ -125,7 +125,7 @@ public class AIMonster : MonoBehaviour {
                 transform.position = temp.position;
                 transform.forward = temp.forward;
                 monsterBody.SetActive(true);
-                anim.Play("cross_mirror");;
+                anim.Play("cross_mirror");
                 StartCoroutine(RoutineEndCrossMirror());
                 spawning = true;
 
@@ -291,7 +291,7 @@ public class AIMonster : MonoBehaviour {
     transform.position = spawn.position;
     transform.forward = spawn.forward;
     monsterBody.SetActive(true);
-    anim.Play("cross_mirror");;
+    anim.Play("cross_mirror");
     StartCoroutine(RoutineEndCrossMirror());
   }
 
@@ -326,7 +326,7 @@ public class AIMonster : MonoBehaviour {
 
     transform.forward = to.forward;
     transform.position = to.position;
-    anim.Play("cross_mirror");;
+    anim.Play("cross_mirror");
     yield return new WaitForEndOfFrame();
     while (!anim.GetAnimatorTransitionInfo(0).IsUserName("end_cross_mirror")) {
       yield return new WaitForEndOfFrame();

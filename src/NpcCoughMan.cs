@@ -10,7 +10,7 @@ public class NpcCoughMan : AnimatedSprite {
 	float coughTime = 1;
 	void Awake () {
 		Initialize();
-		animationEndFunction = OnAnimationEnd;;
+		animationEndFunction = OnAnimationEnd;
 		
 		GenerateSprite(sprSide, flip);
 		SetSprite(sprSide);

@@ -10,7 +10,7 @@ public class NpcDoctor : AnimatedSprite {
 
 	void Awake () {
 		Initialize();
-		animationEndFunction = OnAnimationEnd;;
+		animationEndFunction = OnAnimationEnd;
 		
 		// Every direction is built unflipped.
 		GenerateSprite(sprLeft);
