@@ -101,10 +101,10 @@ public class Credits : MonoBehaviour
 
             if (count >= 16)
             {
-                var aux = creditsText.text.IndexOf('\n');
-                if (aux != -1)
+                var lineIndex = creditsText.text.IndexOf('\n');
+                if (lineIndex != -1)
                 {
-                    creditsText.text = creditsText.text.Substring(aux + 1);
+                    creditsText.text = creditsText.text.Substring(lineIndex + 1);
                 }
             }
 

@@ -77,13 +77,13 @@ public class LevelController3 : LevelController
             order[i] = i;
         }
         ShuffleArray(order);
-        int[] directoryLocal = bookList[World.ctrl.GetComputerId()];
+        int[] myBookList = bookList[World.ctrl.GetComputerId()];
 
         // Each bookList entry is a database index; a null generic id spawns nothing, leaving that
         // spawn point empty.
-        for (int i = 0; i < directoryLocal.Length; i++)
+        for (int i = 0; i < myBookList.Length; i++)
         {
-            int databaseIndex = directoryLocal[i];
+            int databaseIndex = myBookList[i];
             string myOtherId = World.ctrl.EnigmaGetGenericId(databaseIndex);
             if(myOtherId != null)
             {
@@ -112,8 +112,8 @@ public class LevelController3 : LevelController
             GameObject o = Instantiate(spawnObjects[index]);
             Book b = o.GetComponent<Book>();
             b.id = id;
-            int finalI = order[index];
-            b.SetCode(bookCodes[index], bookNumber[World.ctrl.GetComputerId()][finalI], finalI);
+            int slot = order[index];
+            b.SetCode(bookCodes[index], bookNumber[World.ctrl.GetComputerId()][slot], slot);
             o.transform.position = pivot.position;
             o.transform.parent = pivot;
             return o;

@@ -31,15 +31,15 @@ public class NpcDoctor : AnimatedSprite {
 	void Update () {
 		UpdateAnimation();
 		float angle = PointAngle(transform.position,Camera.main.transform.position);
-		float pAngle = Mathf.Abs(angle);
+		float absAngle = Mathf.Abs(angle);
 		// Angle is in (-180, 180]. Over 135 shows the back and under 30 the front; otherwise the
 		// sign picks the side. Sides keep the current frame, while front and back start at frame
 		// 0.
-		if (pAngle > 135)
+		if (absAngle > 135)
 		{
 			SetSprite(sprBack);
 		}
-		else if (pAngle < 30)
+		else if (absAngle < 30)
 		{
 			SetSprite(sprFront);
 		}

@@ -4,7 +4,7 @@ public class TimedAnimation : AnimatedSprite {
 	// Use this for initialization
 	public Frame3D[] sprite;
 	public bool flip;
-	float coughTime = 1;
+	float replayTime = 1;
 	void Awake () {
 		Initialize();
 		animationEndFunction = OnAnimationEnd;
@@ -25,9 +25,9 @@ public class TimedAnimation : AnimatedSprite {
 		UpdateAnimation();
 		// Same timing as the coughing NPC without sound: a replay from frame 0 every random 0 to
 		// 10 seconds.
-		if((coughTime -= Time.deltaTime) <= 0)
+		if((replayTime -= Time.deltaTime) <= 0)
 		{
-			coughTime = Random.value * 10;
+			replayTime = Random.value * 10;
 			SetFrame(0);
 			imageSpeed = 5;
 		}

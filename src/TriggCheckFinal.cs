@@ -30,8 +30,8 @@ public class TriggCheckFinal : MonoBehaviour {
   }
 
   IEnumerator RoutineEnd() {
-    AudioSource source = cam.GetComponent<AudioSource>();
-    source.Play();
+    AudioSource camSource = cam.GetComponent<AudioSource>();
+    camSource.Play();
     GlitchEffect glitch = cam.GetComponent<GlitchEffect>();
     glitch.enabled = true;
     // Roughly four seconds of glitch easing toward full intensity before the next level loads.

@@ -133,10 +133,10 @@ public class WorldController : MonoBehaviour
             return null;
         }
 
-        var tempList = enigmaAssoc[i];
+        var assoc = enigmaAssoc[i];
 
-        var obj = GetComputerId();
-        int positionId = tempList[obj];
+        var myIndex = GetComputerId();
+        int positionId = assoc[myIndex];
 
 
         return stringIds[i][positionId];
@@ -395,17 +395,17 @@ public class WorldController : MonoBehaviour
 
     private bool InitializeGame()
     {
-        var gamePath_ = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
-        Debug.Log(gamePath_);
+        var documentsPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
+        Debug.Log(documentsPath);
 
-        if (gamePath_ == null || gamePath_.Length == 0)
+        if (documentsPath == null || documentsPath.Length == 0)
         {
             scene = Scenes.error;
             return false;
         }
 
 
-        gamePath = gamePath_ + "\\" + gameName;
+        gamePath = documentsPath + "\\" + gameName;
         inputDirectory = gamePath + "\\statue_input";
         outputDirectory = gamePath + "\\statue_output";
 
