@@ -119,11 +119,10 @@ public class AIMonster : MonoBehaviour {
               // Appears only once the view points back along toCam, toward the mirror. -0.9 allows
               // about 26 degrees.
               if (dot < 0 && dotFine < -0.9f) {
-                Transform temp = mirrorFirstSpawn;
-                temp = temp.GetChild(0);
+                Transform exit = mirrorFirstSpawn.GetChild(0);
 
-                transform.position = temp.position;
-                transform.forward = temp.forward;
+                transform.position = exit.position;
+                transform.forward = exit.forward;
                 monsterBody.SetActive(true);
                 anim.Play("cross_mirror");
                 StartCoroutine(RoutineEndCrossMirror());
@@ -224,8 +223,7 @@ public class AIMonster : MonoBehaviour {
       }
 
       if(agent.enabled) {
-        float cycleOffset = 0.0f;
-        float normTime = Mathf.Repeat(anim.GetCurrentAnimatorStateInfo(0).normalizedTime + cycleOffset, 1.0f);
+        float normTime = Mathf.Repeat(anim.GetCurrentAnimatorStateInfo(0).normalizedTime, 1.0f);
         // Speed pulses with the walk cycle, sqrt(|sin 2πt|) * 1.4. That gives 0 at t = 0 and 0.5,
         // and 1.4 * speed at 0.25 and 0.75.
         agent.speed = speed * Mathf.Pow(Mathf.Abs(Mathf.Sin(normTime * Mathf.PI * 2f)), 0.5f) * 1.4f;
@@ -286,8 +284,7 @@ public class AIMonster : MonoBehaviour {
   }
 
   private void Spawn() {
-    Transform spawn = GetRandomSpawn();
-    spawn = spawn.GetChild(0);
+    Transform spawn = GetRandomSpawn().GetChild(0);
     transform.position = spawn.position;
     transform.forward = spawn.forward;
     monsterBody.SetActive(true);

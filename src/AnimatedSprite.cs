@@ -127,20 +127,14 @@ public class AnimatedSprite : MonoBehaviour {
 
 		Vector3 p1 = this.transform.position;
 		Vector3 p2 = Camera.main.transform.position;
-		float p1x = p1.x;
-		float p1z = p1.z;
-		float p2x = p2.x;
-		float p2z = p2.z;
 
-		float PI = (float)System.Math.PI * 2f;
+		float twoPI = Mathf.PI * 2f;
 		// Angle lands in [0, 2π]. Dividing by π/2 and rounding gives the quadrant. For example,
 		// π/2 gives 1.5, so index 1; just under 2π gives about 4.5, so 4.5 % 4 gives 0.
-		float angle = Mathf.Atan2(p1z - p2z, p2x - p1x) + PI;
-		while (angle > PI) angle -= PI;
+		float angle = Mathf.Atan2(p1.z - p2.z, p2.x - p1.x) + twoPI;
+		while (angle > twoPI) angle -= twoPI;
 
-		int index = (int)((angle / (PI/4) + 0.5f) % 4);
-
-		return index;
+		return (int)((angle / (twoPI/4) + 0.5f) % 4);
 	}
 
 

@@ -98,8 +98,7 @@ public class WorldController : MonoBehaviour
             return -1;
         }
 
-        int a = Array.IndexOf(stringIds[i], obj);
-        return a;
+        return Array.IndexOf(stringIds[i], obj);
     }
 
     public string EnigmaGetGenericId(int index)
