@@ -5,7 +5,7 @@ public class RedStatue : Interactable
     [SerializeField] public bool open = false;
     public Transform pivot;
     public Transform pivotEject;
-    Bounds b;
+    Bounds exportBox;
 
     private void Start()
     {
@@ -13,7 +13,7 @@ public class RedStatue : Interactable
 
         // Bounds are captured once at Start, so moving the statue later leaves the export box
         // where it was.
-        b = transform.GetChild(0).GetComponent<BoxCollider>().bounds;
+        exportBox = transform.GetChild(0).GetComponent<BoxCollider>().bounds;
     }
 
     public void Insert(GameObject obj)
@@ -30,7 +30,7 @@ public class RedStatue : Interactable
     {
         // At most one exportable file object is exported per frame, since the loop stops at the
         // first.
-        Collider[] cols = Physics.OverlapBox(b.center,b.extents);
+        Collider[] cols = Physics.OverlapBox(exportBox.center,exportBox.extents);
         foreach (var c in cols)
         {
             FileObject fo = c.GetComponent<FileObject>();
